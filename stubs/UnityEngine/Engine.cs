@@ -56,13 +56,12 @@ namespace UnityEngine
         public static void Press(string button)
         {
             GUI.pressed = button;
-            click = new[] { -100, -100 };
         }
 
         public static void Frame()
         {
             Time.deltaTime = Step * Time.timeScale;
-            Input.mouseDown = click != null;
+            Input.mouseDown = click != null || GUI.pressed != null;
             if (click != null)
             {
                 GameObject target = Active().LastOrDefault(obj => obj.GetComponent<Collider>() != null && obj.GetComponent<Collider>().enabled

@@ -27,24 +27,33 @@ namespace UnityEngine
             {
                 if (pair.Key is Component && !(pair.Key is Transform))
                 {
-                    for (System.Type type = pair.Key.GetType(); type != typeof(Component); type = type.BaseType)
-                    {
-                        foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        {
-                            object value = field.GetValue(pair.Key);
-                            Object part;
-                            if (value is Object && clones.TryGetValue((Object)value, out part))
-                            {
-                                value = part;
-                            }
-                            field.SetValue(pair.Value, value);
-                        }
-                    }
+                    CopyFields(pair.Key, pair.Value, clones);
                 }
             }
             copy.name = source.name + "(Clone)";
             Engine.Add(copy);
             return clones[original];
+        }
+
+        /// <summary>
+        /// Copies the fields a component type declares above Component, pointing references to the
+        /// original's own parts at their clones.
+        /// </summary>
+        private static void CopyFields(Object original, Object copy, Dictionary<Object, Object> clones)
+        {
+            for (System.Type type = original.GetType(); type != typeof(Component); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    object value = field.GetValue(original);
+                    Object part;
+                    if (value is Object && clones.TryGetValue((Object)value, out part))
+                    {
+                        value = part;
+                    }
+                    field.SetValue(copy, value);
+                }
+            }
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
