@@ -131,7 +131,7 @@ public static class Program
     private static string Cell(int x, int z)
     {
         string cell = " . ";
-        foreach (GameObject obj in Engine.Active().Where(obj => Math.Round(obj.transform.position.x) == x && Math.Round(obj.transform.position.z) == z))
+        foreach (GameObject obj in Engine.Active().Where(obj => Engine.StandsOn(obj, x, z)))
         {
             FigurePart part = obj.GetComponent<FigurePart>();
             if (obj.GetComponent<MovePart>() != null)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// The game model: the board, the side to move, check state and the queue of actions the scene
@@ -15,7 +16,7 @@ public class Simulator : System.ICloneable
 
     private static readonly int[] Lines = { 1, 0, -1, 0, 0, 1, 0, -1 };
     private static readonly int[] Diagonals = { 1, 1, 1, -1, -1, 1, -1, -1 };
-    private static readonly int[] AllDirections = { 1, 0, -1, 0, 0, 1, 0, -1, 1, 1, 1, -1, -1, 1, -1, -1 };
+    private static readonly int[] AllDirections = Lines.Concat(Diagonals).ToArray();
     private static readonly int[] KnightSteps = { 1, 2, 2, 1, 2, -1, 1, -2, -1, -2, -2, -1, -2, 1, -1, 2 };
 
     public Simulator(int width, int height, Player first)

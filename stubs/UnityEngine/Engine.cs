@@ -35,6 +35,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// True when the object stands on board cell (x, z): world x is the file, z the rank.
+        /// </summary>
+        public static bool StandsOn(GameObject obj, int x, int z)
+        {
+            return System.Math.Round(obj.transform.position.x) == x && System.Math.Round(obj.transform.position.z) == z;
+        }
+
         public static IEnumerable<GameObject> Active()
         {
             return Objects.Where(obj => obj.activeInHierarchy);
@@ -64,8 +72,7 @@ namespace UnityEngine
             Input.mouseDown = click != null || GUI.pressed != null;
             if (click != null)
             {
-                GameObject target = Active().LastOrDefault(obj => obj.GetComponent<Collider>() != null && obj.GetComponent<Collider>().enabled
-                    && System.Math.Round(obj.transform.position.x) == click[0] && System.Math.Round(obj.transform.position.z) == click[1]);
+                GameObject target = Active().LastOrDefault(obj => obj.GetComponent<Collider>() != null && obj.GetComponent<Collider>().enabled && StandsOn(obj, click[0], click[1]));
                 click = null;
                 if (target != null)
                 {
