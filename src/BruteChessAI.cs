@@ -69,8 +69,7 @@ public class BruteChessAI : MonoBehaviour
         }
         else
         {
-            // Below the root the position comes from the parent move's figure, which is the same
-            // simulator, not the clone made for it.
+            // Below the root the position is the clone in which the parent move was made.
             situation = parentMove.CurrentSituation;
         }
 
@@ -85,10 +84,11 @@ public class BruteChessAI : MonoBehaviour
         // Processing variances
         foreach (BruteMove variant in variants)
         {
-            // Each candidate is tried on a clone so the live game is untouched, but the clone is
-            // dropped straight after.
+            // Each candidate is tried on a clone so the live game is untouched; the clone is kept
+            // for the replies searched after it.
             Simulator sim = (Simulator)situation.Clone();
             sim.Field.Figures[variant.Figure.Pos.x, variant.Figure.Pos.y].MoveTo(variant.Cell);
+            variant.CurrentSituation = sim;
         }
 
         float maxMinEfficient = 0;

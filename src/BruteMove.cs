@@ -12,6 +12,8 @@ public class BruteMove
 
     public List<BruteMove> NextMoves;
 
+    private Simulator situation;
+
     public BruteMove(Figure figure, Vector2Int cell)
     {
         this.Figure = figure;
@@ -45,8 +47,12 @@ public class BruteMove
     {
         get
         {
-            // The simulator of the figure, not of a cloned position.
-            return this.Figure.Parent;
+            // The cloned position after this move, not the simulator of the figure.
+            return this.situation;
+        }
+        set
+        {
+            this.situation = value;
         }
     }
 

@@ -62,15 +62,16 @@ public class CameraNextRotator : MonoBehaviour {
 
     /// <summary>
     /// Angle needed to face the current player: white looks at yaw 0 (360), black at yaw 180.
-    /// Example: black's turn from yaw 0 gives 180; white's turn from yaw 180 gives 180.
+    /// Example: black's turn from yaw 0 or 360 gives 180; white's turn from yaw 180 gives 180, from
+    /// yaw 0 no turn.
     /// </summary>
     private float GetAngle()
     {
         float result = transform.rotation.eulerAngles.y;
         if (ChessGameMaster.Instance.Situation.CurrentPlayer == Player.White)
         {
-            return 360 - result;
+            return (360 - result) % 360;
         }
-        return 180 - result;
+        return (540 - result) % 360;
     }
 }

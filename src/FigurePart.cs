@@ -297,19 +297,19 @@ public class FigurePart : MonoBehaviour {
     }
 
     /// <summary>
-    /// Continues t from 1 to 2 and turns the piece from dest back toward its own side. Returns true
-    /// at t = 2.
+    /// Continues t from 1 to 2 and turns the piece from dest back to its forward direction, where
+    /// RotateTo started. Returns true at t = 2.
     /// </summary>
     private bool RotateBack(Vector3 dest)
     {
         Vector3 back;
         if (Figure.Player == Player.White)
         {
-            back = new Vector3(transform.position.x, transform.position.y, transform.position.z - 1);
+            back = new Vector3(transform.position.x, transform.position.y, transform.position.z + 1);
         }
         else
         {
-            back = new Vector3(transform.position.x, transform.position.y, transform.position.z + 1);
+            back = new Vector3(transform.position.x, transform.position.y, transform.position.z - 1);
         }
         Vector3 point = Vector3.Lerp(dest, back, t-1);
         transform.LookAt(point);
@@ -404,12 +404,12 @@ public class FigurePart : MonoBehaviour {
             }
             else
             {
-                // Both branches stop moving, so a capture ends without waiting for the turn back.
+                // A capture stops moving only once the turn back is done.
                 if (NeedToRotate && RotateBack(Destination))
                 {
                     Moving = false;
                 }
-                else
+                else if (!NeedToRotate)
                 {
                     Moving = false;
                 }

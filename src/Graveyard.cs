@@ -37,8 +37,8 @@ public class Graveyard : MonoBehaviour {
     private void PutToBlack(Figure f)
     {
         Vector3 pos = new Vector3(BlackPoint.x, BlackPoint.y, BlackPoint.z);
-        // Seven pieces per row: the 8th captured black piece (count 7) sits at (-3, 0, 7).
-        pos += new Vector3(-(blackes / 7), 0, blackes);
+        // Seven pieces per row: the 8th captured black piece (count 7) sits at (-3, 0, 0).
+        pos += new Vector3(-(blackes / 7), 0, blackes % 7);
         GameObject figure = Instantiate(Figure, pos, Figure.transform.rotation) as GameObject;
         figure.GetComponent<FigurePart>().Figure = f;
         blackes ++;
@@ -47,8 +47,9 @@ public class Graveyard : MonoBehaviour {
     private void PutToWhite(Figure f)
     {
         Vector3 pos = new Vector3(WhitePoint.x, WhitePoint.y, WhitePoint.z);
-        // White pieces run in -z from (9, 0, 7); count 7 gives (8, 0, 0).
-        pos += new Vector3(-(whites / 7), 0, -whites);
+        // White pieces run in -z from (9, 0, 7), new rows away from the board; count 7 gives
+        // (10, 0, 7).
+        pos += new Vector3(whites / 7, 0, -(whites % 7));
         GameObject figure = Instantiate(Figure, pos, Figure.transform.rotation) as GameObject;
         figure.GetComponent<FigurePart>().Figure = f;
         whites ++;

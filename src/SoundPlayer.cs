@@ -84,20 +84,20 @@ public class SoundPlayer : MonoBehaviour
 	{
 		if (Enabled)
       {
-		if (forced)
-		{
-			Time.timeScale = 1;
-			muteMusicMode = true;
-			// Indexed by exact name before the lookup fallback below, so a forced call with a
-			// partial name throws here.
-			muteMusic = sounds[name].length;
-			MusicPlayer.Instance.GetComponent<AudioSource>().mute = true;
-		}
 			try {
 				// A name with no exact match is taken as a substring, and a random clip whose name
 				// contains it is played.
 				if (!sounds.ContainsKey (name))
 				name = GetRandomSound (name);
+				if (forced)
+				{
+					Time.timeScale = 1;
+					muteMusicMode = true;
+					// Indexed by the name found above, so a forced call with a partial name mutes
+					// for that clip's length, and one with no match changes nothing.
+					muteMusic = sounds[name].length;
+					MusicPlayer.Instance.GetComponent<AudioSource>().mute = true;
+				}
 				AudioSource.PlayClipAtPoint (sounds [name], Vector3.zero);
 			} catch {
 				Debug.Log ("No sound founded");
@@ -114,8 +114,7 @@ public class SoundPlayer : MonoBehaviour
 			if (pair.Key.Contains(name))
 				_sounds.Add(pair.Key);
 
-		// Random.value can be 1, which gives index Count and throws; an empty match list throws as
-		// well, caught by the caller.
-		return _sounds[(int)((float)(_sounds.Count*Random.value))];	
+		// Range with int bounds excludes Count; an empty match list throws, caught by the caller.
+		return _sounds[Random.Range(0, _sounds.Count)];	
 	}
 }

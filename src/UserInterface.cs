@@ -387,11 +387,11 @@ public class UserInterface : MonoBehaviour
 			gameOverTitle = Instantiate(gameOver) as GUIText;
 			gameOverTitle.fontSize = text_style.fontSize;
 			gameOverTitle.color = text_style.normal.textColor;
-		}
 
-		// Appended on every OnGUI call, so the record text repeats on each repaint.
-		if (ShowOldScores)
-			gameOverTitle.text += "\n (Record: " + OldScores + ")"; 
+			// Appended once, to the copy just made.
+			if (ShowOldScores)
+				gameOverTitle.text += "\n (Record: " + OldScores + ")"; 
+		}
 		
 		//menu
 		if (GUI.Button(centerLeftButton, MenuButton, new GUIStyle()))

@@ -106,6 +106,14 @@ public class JobTests
         Assert.Contains("graveyard: Black Pawn (-2.0, 0.0, 0.0)", view);
         Assert.Contains("log: PlayClipAtPoint Smert all", view);
         Assert.Equal(15, Board(view).Count(char.IsLower));
+        for (int count = 0; count < 8; count++)
+        {
+            Graveyard.Instance.Put(new Figure(null, Player.Black, Type.Rook, new Vector2Int(0, 7)));
+            Graveyard.Instance.Put(new Figure(null, Player.White, Type.Rook, new Vector2Int(0, 0)));
+        }
+        view = Program.Run("click a3");
+        Assert.Contains("graveyard: Black Rook (-3.0, 0.0, 0.0)", view);
+        Assert.Contains("graveyard: White Rook (10.0, 0.0, 7.0)", view);
     }
 
     [Fact]
@@ -121,6 +129,8 @@ public class JobTests
             Assert.Equal(Player.White, ChessGameMaster.Instance.Situation.CurrentPlayer);
             Assert.Contains("Label 3", view);
         }
+        // Black's 20 candidates and White's 599 replies, each searched in the position after its candidate.
+        Assert.Contains("log: AI Moves: 619", Play(Moves("PLAYER vs COMPUTER", "e2e3")));
     }
 
     [Fact]
@@ -151,6 +161,11 @@ public class JobTests
         Assert.Contains("log: PlayClipAtPoint loose", view);
         Assert.Contains("text: Game Over", view);
         Assert.Contains("gui: Button Menu | Button Restart | Texture Banner", view);
+        Program.Start();
+        UserInterface.Instance.ShowOldScores = true;
+        view = Moves("PLAYER vs PLAYER", "f2f3", "e7e5", "g2g4", "d8h4").Select(Program.Run).ToArray().Last().Replace("\r", "");
+        Assert.Contains("text: Game Over\n (Record: 0)\n", view);
+        Assert.Equal(1, view.Split("Record").Length - 1);
     }
 
     [Fact]
@@ -190,6 +205,11 @@ public class JobTests
         Program.Run("click e7");
         Program.Run("click e5");
         Assert.Equal("(3.5, 9.0, -4.5) (48.4, 0.0, 0.0)", Camera().position + " " + Camera().eulerAngles);
+        // Facing White, the yaw may read just under 360.
+        UserInterface.Instance.currentEulerAngles = new Vector3(48.4f, 359.9f, 0);
+        Program.Run("click d2");
+        Program.Run("click d4");
+        Assert.Equal("(3.5, 9.0, 11.5) (48.4, 180.0, 0.0)", Camera().position + " " + Camera().eulerAngles);
         Play(Moves("PLAYER vs COMPUTER", "e2e4"));
         Assert.Equal("(3.5, 9.0, -4.5) (48.4, 0.0, 0.0)", Camera().position + " " + Camera().eulerAngles);
     }
@@ -262,6 +282,9 @@ public class JobTests
             SoundPlayer.PlaySound("loose");
             SoundPlayer.PlaySound("Smert");
             SoundPlayer.PlaySound("nothing");
+            SoundPlayer.PlaySound("nothing", true);
+            Assert.False(music.mute);
+            SoundPlayer.PlaySound("Hod", true);
             Assert.True(SoundPlayer.instance.PlayLoopSound("win"));
             Assert.False(SoundPlayer.instance.PlayLoopSound("win"));
             SoundPlayer.PlaySound("click", true);
@@ -271,7 +294,7 @@ public class JobTests
         {
             Console.SetOut(console);
         }
-        Assert.Equal("PlayClipAtPoint loose\nPlayClipAtPoint Smert all\nNo sound founded\nAudioSource plays win\nPlayClipAtPoint click\n", log.ToString().Replace("\r", ""));
+        Assert.Equal("PlayClipAtPoint loose\nPlayClipAtPoint Smert all\nNo sound founded\nNo sound founded\nPlayClipAtPoint Hod all\nAudioSource plays win\nPlayClipAtPoint click\n", log.ToString().Replace("\r", ""));
         Program.Run("click a3");
         Assert.False(music.mute);
         Assert.True(SoundPlayer.instance.PlayLoopSound("win"));
