@@ -33,7 +33,7 @@ public class GameTree
     {
         int my = Situation.GetMeasure(player);
         int enemy = Situation.GetMeasure(Simulator.GetEnemy(player));
-        return (float)my / (float)enemy;
+        return (float)my / enemy;
     }
 
     /// <summary>

@@ -189,7 +189,7 @@ public class UserInterface : MonoBehaviour
 		// AccelerationControl is a field initialiser here, so this only takes effect if the value
 		// is set before Awake.
 		if (AccelerationControl)
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		//reset defaultTimeScale
 		Time.timeScale = 1;
