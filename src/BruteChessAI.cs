@@ -91,8 +91,7 @@ public class BruteChessAI : MonoBehaviour
             variant.CurrentSituation = sim;
         }
 
-        float maxMinEfficient = 0;
-        float max = maxMinEfficient;
+        float max = 0;
         foreach (BruteMove variant in variants)
         {
             if (variant.GetEfficient() >= max)

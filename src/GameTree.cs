@@ -45,11 +45,9 @@ public class GameTree
         if (Childs.Count > 0)
         {
             float maxMeasure = 0;
-            List<float> mm = new List<float>();
             foreach(GameTree tree in Childs.Values)
             {
                 float m = tree.GetDeepMeasure(player);
-                mm.Add(m);
                 if (m > maxMeasure)
                 {
                     maxMeasure = m;
