@@ -47,7 +47,7 @@ public class CameraNextRotator : MonoBehaviour {
             currentAngle += change;
 
             
-        transform.RotateAround(Point.position, new Vector3(0,1,0), change);
+        transform.RotateAround(Point.position, Vector3.up, change);
         }
     }
     public void Rotate()

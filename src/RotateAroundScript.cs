@@ -8,7 +8,7 @@ public class RotateAroundScript : MonoBehaviour {
 	
 	public Transform RotatePoint;
 	public float Speed = 1.0f;
-	public Vector3 RotateVector = new Vector3 (0.0f, 1.0f, 0.0f);
+	public Vector3 RotateVector = Vector3.up;
 	
 	// Use this for initialization
 	void Start () {
