@@ -5,9 +5,6 @@ using System;
 /// </summary>
 public enum Type
 {
-	/// <summary>
-	/// Order sets the underlying values, 0 to 5; keep it if the values are stored or compared.
-	/// </summary>
 	Pawn,
 	Rook,
 	Bishop,
